@@ -88,8 +88,9 @@ namespace UnityEngine
 			Vector3 d = direction.normalized;
 			foreach (BoxCollider box in Host.Live<BoxCollider>())
 			{
-				if (box.isTrigger || (layerMask & 1 << box.gameObject.layer) == 0 || Overlap(origin, origin, box.Min(0), box.Max(0))) continue;
 				Vector3 min = box.Min(grow), max = box.Max(grow);
+				// as in Unity, what the shape already overlaps where it starts is not found
+				if (box.isTrigger || (layerMask & 1 << box.gameObject.layer) == 0 || Overlap(origin, origin, min, max)) continue;
 				float near = 0, far = maxDistance;
 				if (Slab(origin.x, d.x, min.x, max.x, ref near, ref far) && Slab(origin.y, d.y, min.y, max.y, ref near, ref far)
 					&& Slab(origin.z, d.z, min.z, max.z, ref near, ref far))
