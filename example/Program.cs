@@ -188,7 +188,7 @@ public class Example : IMeventListener<Mevent> {
 		worm.AddComponent<ParticleSystem>();
 		worm.AddComponent<WormTailEmitter>().DrawSkidmarks = true;
 		managers.AddComponent<MonsterManager>().Monsters = new[] { worm.transform };
-		GameObject decoy = Make("Decoy", null, -30, 0, 30);
+		GameObject decoy = Make("Decoy", null, 30, 0, 30);
 		decoy.AddComponent<Decoy>().PulseRing = Make("PulseRing", decoy.transform).transform;
 
 		GameObject hud = Make("HUD");

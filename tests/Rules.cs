@@ -107,6 +107,14 @@ public class Rules {
 		Assert.Contains(PickupZoneActivated, Example.Sent);
 	}
 
+	[Fact]
+	public void ALevelWithoutPickupsOpensTheZoneAtOnce() {
+		Start();
+		Find<PickupManager>().Pickups = new GameObject[0];
+		Run(0.02f);
+		Assert.True(Find<PickupZone>().PickupEnabledObjects[0].activeSelf);
+	}
+
 	class Thrower : MonoBehaviour {
 		void Update() => throw new System.InvalidOperationException("bad");
 	}
