@@ -119,7 +119,7 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody body in Host.Live<Rigidbody>()) body.Step(dt);
 			var now = new HashSet<(BoxCollider, BoxCollider)>();
-			BoxCollider[] boxes = Host.Live<BoxCollider>().ToArray();
+			IEnumerable<BoxCollider> boxes = Host.Live<BoxCollider>();
 			foreach (BoxCollider trigger in boxes.Where(b => b.isTrigger))
 				foreach (BoxCollider other in boxes.Where(b => !b.isTrigger && Rigidbody.Of(b.transform) != null))
 					if (Overlap(trigger.Min(0), trigger.Max(0), other.Min(0), other.Max(0)) && now.Add((trigger, other)) && !touching.Contains((trigger, other)))
