@@ -91,7 +91,7 @@ namespace DG.Tweening
 		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
 		{
 			Vector3 from = target.position;
-			return new Tweener(duration, t => target.position = from + (endValue - from) * t);
+			return new Tweener(duration, t => target.position = Vector3.Lerp(from, endValue, t));
 		}
 
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
