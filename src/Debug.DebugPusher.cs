@@ -23,7 +23,7 @@ public class DebugPusher : MonoBehaviour
 			pushPos.y = 0.4f;
 			Vector3 pushForcePos = Random.onUnitSphere;
 			pushForcePos.y = 0.2f;
-			player.GetComponent<Rigidbody>().AddForceAtPosition(pushPos*PushForceStrength, pushForcePos, ForceMode.VelocityChange);
+			player.GetComponent<Rigidbody>().AddForceAtPosition(pushPos*PushForceStrength, player.transform.TransformPoint(pushForcePos), ForceMode.VelocityChange);
 		}
 	}
 }

@@ -143,9 +143,9 @@ public class DropShip : MonoBehaviour {
             carryCargo = true;
             Cargo.isKinematic = true;
 
-            var tm = transform.DOMove(exitPos, AnimDurationIn);
+            var tm = transform.DOMove(exitPos, AnimDurationOut);
             tm.SetEase(Ease.InQuad);
-            transform.DORotate(new Vector3(30, targetRot.y + 30, -30), AnimDurationIn).SetEase(Ease.InQuad);
+            transform.DORotate(new Vector3(30, targetRot.y + 30, -30), AnimDurationOut).SetEase(Ease.InQuad);
 
             Audio.DOFade(0, AnimDurationIn * 2);
 

@@ -14,7 +14,7 @@ public class Ghost : MonoBehaviour {
     // Use this for initialization
     void Start() {
         pathIndex = 0;
-        if (Path.pathData.Count < PathEntry.StepSize) {
+        if (Path.pathData.Count < PathEntry.StepSize * 2) {
             enabled = false;
             return;
         }

@@ -65,23 +65,24 @@ public class WheelEffects : MonoBehaviour
 		if(ForwardSlip >= SlipLimit || SidewaysSlip >= SlipLimitSideways)
 		{
 			Vector3 skidPosition = wheelHit.point;
+			bool addMark = true;
 
 			// Segments shorter than SegmentDist are skipped, but the strip ID is kept, so the next
 			// mark still joins the strip.
 			if((skidPosition - lastSkidPos).sqrMagnitude < SegmentDist * SegmentDist)
 			{
-				return;
+				addMark = false;
 			}
 			else if(wheelHit.collider.CompareTag("NoSkidmarks"))
 			{
-				return;
+				addMark = false;
 			}
 			else
 			{
 				lastSkidPos = skidPosition;
 			}
 			
-			float intensity = IntensityMul * Mathf.Max(SidewaysSlip / SlipLimit, ForwardSlip / SlipLimitSideways);
+			float intensity = IntensityMul * Mathf.Max(SidewaysSlip / SlipLimitSideways, ForwardSlip / SlipLimit);
 
 			// Capped at 0.75. With IntensityMul 0.15, the cap is reached at a slip ratio of 5.
 			intensity = Mathf.Clamp(intensity, 0f, 0.75f);
@@ -96,7 +97,8 @@ public class WheelEffects : MonoBehaviour
 				skidColor.b = 0;
 			}
 
-			skidmarkID = skidmarks.AddSkidMark(skidPosition, Vector3.up, intensity, WheelWidth, skidmarkID, transform.forward, skidColor);
+			if(addMark)
+				skidmarkID = skidmarks.AddSkidMark(skidPosition, Vector3.up, intensity, WheelWidth, skidmarkID, transform.forward, skidColor);
 		}
 		else
 		{

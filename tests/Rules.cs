@@ -44,7 +44,10 @@ public class Rules {
 		}
 		Ghost ghost = new GameObject("Ghost").AddComponent<Ghost>();
 		ghost.Path = new Path { pathData = data };
+		Ghost single = new GameObject("Ghost").AddComponent<Ghost>();
+		single.Path = new Path { pathData = data.GetRange(0, PathEntry.StepSize) };
 		Run(1);
+		Assert.False(single.enabled);
 		Assert.Equal(5, ghost.transform.position.x, 0.01f);
 		Run(1);
 		Assert.Equal(10, ghost.transform.position.z, 0.01f);
