@@ -53,16 +53,16 @@ public class AntiStuck : MonoBehaviour
             {
                 // The capsule lies across the car, with its ends CapsuleHeightHalf left and right
                 // of FrontPos, and is swept forward.
-                Vector3 capszSphereR = trans.TransformPoint(FrontPos + Vector3.right*CapsuleHeightHalf);
-                Vector3 capszSphereL = trans.TransformPoint(FrontPos - Vector3.right*CapsuleHeightHalf);
+                Vector3 capsuleEndRight = trans.TransformPoint(FrontPos + Vector3.right*CapsuleHeightHalf);
+                Vector3 capsuleEndLeft = trans.TransformPoint(FrontPos - Vector3.right*CapsuleHeightHalf);
 
                 if(Physics.CapsuleCast(
-                    capszSphereR,
-                    capszSphereL,
+                    capsuleEndRight,
+                    capsuleEndLeft,
                     CapsuleRadius, trans.forward, RayDist, RaycastMask))
                 {
-                    Debug.DrawRay(capszSphereR, trans.forward*RayDist, Color.red);
-                    Debug.DrawRay(capszSphereL, trans.forward*RayDist, Color.red);
+                    Debug.DrawRay(capsuleEndRight, trans.forward*RayDist, Color.red);
+                    Debug.DrawRay(capsuleEndLeft, trans.forward*RayDist, Color.red);
                     // stuckTime only grows while the car is both slow and blocked. Either one
                     // failing resets it.
                     stuckTime += Time.deltaTime;
@@ -107,10 +107,10 @@ public class AntiStuck : MonoBehaviour
 
         // This is the cosine of tilt, not an angle: 1 upright, 0 on its side, below 0 upside down.
         // 0.35 is about 70° and 0.1 about 84°.
-        float angleToWorldUp = trans.up.y;
+        float upDot = trans.up.y;
 
         //correction
-        if(angleToWorldUp < 0.35f && player.WheelsGroundedCount < 2)
+        if(upDot < 0.35f && player.WheelsGroundedCount < 2)
         {
             Vector3 angVel = body.angularVelocity;
             Vector2 vel = new Vector2(angVel.x, angVel.z);
@@ -118,7 +118,7 @@ public class AntiStuck : MonoBehaviour
             // further.
             if(vel.magnitude < CorrectionAngularThreshold)
             {
-                float force = angleToWorldUp < 0.1 ? CorrectionForces.y : CorrectionForces.x;
+                float force = upDot < 0.1 ? CorrectionForces.y : CorrectionForces.x;
                 // Equal and opposite pushes above and below trans.position add no net lift. They
                 // only turn trans.up toward world up.
                 body.AddForceAtPosition(Vector3.up * force, trans.position + trans.up, ForceMode.VelocityChange);

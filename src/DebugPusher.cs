@@ -18,12 +18,12 @@ public class DebugPusher : MonoBehaviour
 		{
 			// Press C for a random push. y is forced after normalising, so the push always tilts
 			// upward and its strength varies.
-			Vector3 pushPos = Random.onUnitSphere;
-			pushPos.Normalize();
-			pushPos.y = 0.4f;
-			Vector3 pushForcePos = Random.onUnitSphere;
-			pushForcePos.y = 0.2f;
-			player.GetComponent<Rigidbody>().AddForceAtPosition(pushPos*PushForceStrength, player.transform.TransformPoint(pushForcePos), ForceMode.VelocityChange);
+			Vector3 pushDir = Random.onUnitSphere;
+			pushDir.Normalize();
+			pushDir.y = 0.4f;
+			Vector3 pushPoint = Random.onUnitSphere;
+			pushPoint.y = 0.2f;
+			player.GetComponent<Rigidbody>().AddForceAtPosition(pushDir*PushForceStrength, player.transform.TransformPoint(pushPoint), ForceMode.VelocityChange);
 		}
 	}
 }

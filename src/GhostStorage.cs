@@ -24,7 +24,7 @@ public class GhostStorage {
     private const bool savePathsToServer = false;
     private const string prefix = "level_";
 
-    private static List<Path> latestsPaths;
+    private static List<Path> latestPaths;
 
     public static List<Path> GetPaths(string levelId) {
         var files = Directory.GetFiles(Application.persistentDataPath);
@@ -39,7 +39,7 @@ public class GhostStorage {
                 list.Add(path);
             }
         }
-        latestsPaths = list;
+        latestPaths = list;
         return list;
     }
 
@@ -52,11 +52,11 @@ public class GhostStorage {
         float start = Time.realtimeSinceStartup;
 
         // delete worst of the latest paths
-        if (latestsPaths.Count >= maxPaths) {
+        if (latestPaths.Count >= maxPaths) {
             float worstTime = 0;
             Path worstPath = null;
-            for (int i = 0; i < latestsPaths.Count; ++i) {
-                Path path = latestsPaths[i];
+            for (int i = 0; i < latestPaths.Count; ++i) {
+                Path path = latestPaths[i];
                 if (path.time > worstTime) {
                     worstTime = path.time;
                     worstPath = path;

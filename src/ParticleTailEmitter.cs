@@ -24,7 +24,7 @@ public class ParticleTailEmitter : MonoBehaviour
 
 	void Update () 
 	{
-		float maxSlipp = 0f;
+		float slipSum = 0f;
 
 		// Sums both slips over wheels on soft ground only, so slipping on hard ground never
 		// triggers the tail.
@@ -32,11 +32,11 @@ public class ParticleTailEmitter : MonoBehaviour
 		{
 			if(Wheels[i].IsSoftGround)
 			{
-				maxSlipp += Wheels[i].ForwardSlip + Wheels[i].SidewaysSlip;
+				slipSum += Wheels[i].ForwardSlip + Wheels[i].SidewaysSlip;
 			}
 		}
 		
-		bool emit = maxSlipp > SlipThreshold;
+		bool emit = slipSum > SlipThreshold;
 	
 		Vector3 currentPos = trans.position;
 		

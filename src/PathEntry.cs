@@ -37,10 +37,10 @@ public class PathEntry {
     }
 
     public static Vector3 ToVec3(List<int> data, int i) {
-        Vector3 q = new Vector3();
-        q.x = data[i++] / 10f;
-        q.y = data[i++] / 10f;
-        q.z = data[i++] / 10f;
-        return q;
+        Vector3 v = new Vector3();
+        v.x = data[i++] / 10f;
+        v.y = data[i++] / 10f;
+        v.z = data[i++] / 10f;
+        return v;
     }
 }

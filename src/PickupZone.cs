@@ -12,13 +12,13 @@ public class PickupZone : MonoBehaviour {
     }
 
     private void Start() {
-        PickupManager postMan = Dependencies.Get<PickupManager>();
+        PickupManager pickupManager = Dependencies.Get<PickupManager>();
 
         for (int i = 0; i < PickupEnabledObjects.Length; ++i) {
             PickupEnabledObjects[i].SetActive(false);
         }
 
-        postMan.OnPickupsUpdate += (count) => {
+        pickupManager.OnPickupsUpdate += (count) => {
             if (count == 0) {
                 enablePickup = true;
                 for (int i = 0; i < PickupEnabledObjects.Length; ++i) {
