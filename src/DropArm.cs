@@ -15,14 +15,14 @@ public class DropArm : DropShip
 		// The cargo is kinematic while carried and is released when the arm arrives.
 		Cargo.isKinematic = true;
 		ChaseCamEnable = false;
-		var camPos = SpawnPosRot.position;
-		var camRot = SpawnPosRot.eulerAngles;
-		var camDir = SpawnPosRot.forward;
+		var spawnPos = SpawnPosRot.position;
+		var spawnRot = SpawnPosRot.eulerAngles;
+		var spawnDir = SpawnPosRot.forward;
 		var cam = Camera.main;
 		var chaseCam = cam.GetComponent<ChaseCamera>();
 		// The camera starts 10 units below the spawn point, facing along its forward. Its
 		// TimeScale stays 0 until it is eased back to 1 after the drop.
-		chaseCam.SnapTo(camPos - Vector3.up * 10, SpawnPosRot.forward);
+		chaseCam.SnapTo(spawnPos - Vector3.up * 10, SpawnPosRot.forward);
 
 		chaseCam.TimeScale = 0;
 
@@ -32,26 +32,26 @@ public class DropArm : DropShip
 		cam.fieldOfView = camStartFov + 30;
 		
 		
-		var fovTween = DOTween.To(()=> cam.fieldOfView, x=> cam.fieldOfView = x, camStartFov, 2f).SetEase(Ease.OutCubic);
+		DOTween.To(()=> cam.fieldOfView, x=> cam.fieldOfView = x, camStartFov, 2f).SetEase(Ease.OutCubic);
 
 		// The approach line is the spawn's forward turned 25° about up. The arm starts 75 units
 		// back along it and leaves back out to 100 units, both 5 units up.
-		var outDir = Quaternion.AngleAxis(25, Vector3.up) * camDir;
+		var outDir = Quaternion.AngleAxis(25, Vector3.up) * spawnDir;
 
-		var playerTargetPos = camPos - outDir * 75;
+		var startPos = spawnPos - outDir * 75;
 
-		var playerExitTarget = camPos - outDir * 100;
+		var exitPos = spawnPos - outDir * 100;
 
-		playerTargetPos = playerTargetPos + Vector3.up* 5;
-		playerExitTarget = playerExitTarget + Vector3.up * 5;
+		startPos = startPos + Vector3.up* 5;
+		exitPos = exitPos + Vector3.up * 5;
 		
-		transform.position = playerTargetPos;
-		transform.localRotation = Quaternion.Euler(0, camRot.y, 0);
+		transform.position = startPos;
+		transform.localRotation = Quaternion.Euler(0, spawnRot.y, 0);
 		
 		// The approach starts only once timeScale is back to at least 1.
 		yield return new WaitWhile(()=> Time.timeScale < 1);
 		
-		var tweener = transform.DOMove(camPos, AnimDurationIn).SetEase(Ease.OutSine);
+		var tweener = transform.DOMove(spawnPos, AnimDurationIn).SetEase(Ease.OutSine);
 
 		tweener.OnComplete(()=>
 		{
@@ -60,11 +60,11 @@ public class DropArm : DropShip
 			Cargo.isKinematic = false;
 
 
-			var camTween = DOTween.To(()=> chaseCam.TimeScale, x=> chaseCam.TimeScale = x, 1, 1).SetEase(Ease.InCubic);
+			DOTween.To(()=> chaseCam.TimeScale, x=> chaseCam.TimeScale = x, 1, 1).SetEase(Ease.InCubic);
 
 			// Sent after the cargo is made non-kinematic, so listeners see it under physics.
 			MeventDispatcher<Mevent>.Instance.DispatchMevent(new Mevent(Mevent.MeventType.PlayerDelivered));
-			var exitTween = transform.DOMove(playerExitTarget, AnimDurationOut).SetEase(Ease.InSine);
+			var exitTween = transform.DOMove(exitPos, AnimDurationOut).SetEase(Ease.InSine);
 			
 			exitTween.OnComplete(()=>
 			{
@@ -81,24 +81,22 @@ public class DropArm : DropShip
 
 		gameObject.SetActive(true);
 
-		Vector3 spawnPos = Cargo.transform.position;
-		Vector3 spawnRot = Cargo.transform.eulerAngles;
-		Vector3 spawnDir = Cargo.transform.forward;
+		Vector3 cargoPos = Cargo.transform.position;
+		Vector3 cargoRot = Cargo.transform.eulerAngles;
+		Vector3 cargoDir = Cargo.transform.forward;
 
-		spawnDir = spawnDir.normalized * 70;
+		cargoDir = cargoDir.normalized * 70;
 
 
 		// The arm starts 70 units behind the car horizontally and 20 units up, facing it.
-		var outPos = spawnPos + new Vector3(-spawnDir.x, 20, -spawnDir.z);
-		Vector3 initPos = outPos;
+		var outPos = cargoPos + new Vector3(-cargoDir.x, 20, -cargoDir.z);
 
-		Vector3 exitPos = spawnPos + new Vector3(-spawnDir.x, 20, -spawnDir.z);
+		Vector3 exitPos = cargoPos + new Vector3(-cargoDir.x, 20, -cargoDir.z);
 
-		initPos = outPos;
-		transform.position = initPos;		
-		transform.rotation = Quaternion.Euler(20, spawnRot.y - 30, -20);
+		transform.position = outPos;		
+		transform.rotation = Quaternion.Euler(20, cargoRot.y - 30, -20);
 
-		var tweener = transform.DOMove(spawnPos, AnimDurationIn);
+		var tweener = transform.DOMove(cargoPos, AnimDurationIn);
 
 		tweener.SetEase(Ease.OutSine);
 

@@ -71,9 +71,8 @@ public class DropShip : MonoBehaviour {
 
 		// move in to target
 		Vector3 dir = Quaternion.AngleAxis(25, Vector3.up) * spawnFwd;
-		Vector3 dir2 = Quaternion.AngleAxis(25, Vector3.up) * spawnFwd;
 		Vector3 startPos = spawnPos - dir * 75;
-		Vector3 exitPos = spawnPos + dir2 * 100;
+		Vector3 exitPos = spawnPos + dir * 100;
 		startPos = startPos + Vector3.up * 5;
 		exitPos = exitPos + Vector3.up * 5;
 		transform.position = startPos;
@@ -83,13 +82,13 @@ public class DropShip : MonoBehaviour {
 		
 		Audio.DOFade(0.8f, AnimDurationIn);
 		
-		Tweener t = transform.DOMove (spawnPos, AnimDurationIn);
-		t.SetEase (Ease.InSine);
+		Tweener moveIn = transform.DOMove (spawnPos, AnimDurationIn);
+		moveIn.SetEase (Ease.InSine);
 		
-		Tweener rott = transform.DORotate (new Vector3(-10, spawnRot.y, 10), AnimDurationIn);
-		rott.SetEase (Ease.OutCubic);
+		Tweener turnIn = transform.DORotate (new Vector3(-10, spawnRot.y, 10), AnimDurationIn);
+		turnIn.SetEase (Ease.OutCubic);
 		
-		t.OnComplete (() => {
+		moveIn.OnComplete (() => {
 			carryCargo = false;
 			ChaseCamEnable = true;
 			Cargo.isKinematic = false;
@@ -102,13 +101,13 @@ public class DropShip : MonoBehaviour {
 			
 			MeventDispatcher<Mevent>.Instance.DispatchMevent(new Mevent(Mevent.MeventType.PlayerDelivered));
 			
-			Tweener t2 = transform.DOMove(exitPos, AnimDurationOut);
-			t2.SetEase (Ease.InQuad);
+			Tweener moveOut = transform.DOMove(exitPos, AnimDurationOut);
+			moveOut.SetEase (Ease.InQuad);
 			
-			Tweener rr = transform.DORotate (new Vector3(30, spawnRot.y+40, -30), AnimDurationOut);
-			rr.SetEase (Ease.OutCubic);
+			Tweener turnOut = transform.DORotate (new Vector3(30, spawnRot.y+40, -30), AnimDurationOut);
+			turnOut.SetEase (Ease.OutCubic);
 			
-			t2.OnComplete (() => {
+			moveOut.OnComplete (() => {
 				Audio.Stop();
 				gameObject.SetActive(false);
 				DustParticles.gameObject.SetActive(false);
@@ -134,22 +133,22 @@ public class DropShip : MonoBehaviour {
         transform.position = startPos;
         transform.rotation = Quaternion.Euler(20, targetRot.y - 30, -20);
 
-        var t1 = transform.DOMove(pos, AnimDurationIn);
-        t1.SetEase(Ease.InSine);
+        var moveIn = transform.DOMove(pos, AnimDurationIn);
+        moveIn.SetEase(Ease.InSine);
         transform.DORotate(new Vector3(0, targetRot.y, 10), AnimDurationIn).SetEase(Ease.InSine);
 
         var def = new Promises.Deferred();
-        t1.OnComplete(delegate {
+        moveIn.OnComplete(delegate {
             carryCargo = true;
             Cargo.isKinematic = true;
 
-            var tm = transform.DOMove(exitPos, AnimDurationOut);
-            tm.SetEase(Ease.InQuad);
+            var moveOut = transform.DOMove(exitPos, AnimDurationOut);
+            moveOut.SetEase(Ease.InQuad);
             transform.DORotate(new Vector3(30, targetRot.y + 30, -30), AnimDurationOut).SetEase(Ease.InQuad);
 
             Audio.DOFade(0, AnimDurationIn * 2);
 
-            tm.OnComplete(() => {
+            moveOut.OnComplete(() => {
                 def.Resolve();
             });
         });
