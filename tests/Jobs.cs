@@ -38,14 +38,14 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J01_LevelStartsWithTheSavedVehicle() {
+	public void LevelStartsWithTheSavedVehicle() {
 		Start("{\"SelectedVehicle\":1}", seconds: 0.02f);
 		Assert.Equal("Truck(Clone)", Car.name);
 		Assert.Contains("Screen: Level 0", Out.ToString());
 	}
 
 	[Fact]
-	public void J02_DropShipDeliversTheCar() {
+	public void DropShipDeliversTheCar() {
 		Start(seconds: 1);
 		Camera cam = Camera.main;
 		Assert.Equal(-9.5f, cam.transform.position.y, 2);
@@ -61,7 +61,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J03_DropArmDeliversAndLiftsTheCar() {
+	public void DropArmDeliversAndLiftsTheCar() {
 		PlayThrough(arm: true);
 		Assert.IsType<DropArm>(Dependencies.Get<DropShip>());
 		Assert.Equal(new[] { PlayerDelivered, PickupZoneActivated, LevelComplete }, Example.Sent);
@@ -69,7 +69,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J04_InputDrivesTheCarAndTheCameraFollows() {
+	public void InputDrivesTheCarAndTheCameraFollows() {
 		Start(seconds: 3);
 		Do("axis Vertical 1");
 		Do("axis Horizontal 1");
@@ -80,7 +80,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J05_ScoreCountsTimeInToleranceStepsUntilLevelComplete() {
+	public void ScoreCountsTimeInToleranceStepsUntilLevelComplete() {
 		Start();
 		var updates = new List<float>();
 		Dependencies.Get<ScoreManager>().OnScoreUpdate += updates.Add;
@@ -94,7 +94,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J06_LastPickupOpensTheZoneWhichEndsTheLevel() {
+	public void LastPickupOpensTheZoneWhichEndsTheLevel() {
 		Start(seconds: 3);
 		GameObject beacon = Find<PickupZone>().PickupEnabledObjects[0];
 		Do("axis Vertical 1");
@@ -111,7 +111,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J07_LeavingTheLevelSavesTheGhostPath() {
+	public void LeavingTheLevelSavesTheGhostPath() {
 		PlayThrough();
 		Assert.Empty(GhostFiles());
 		Do("click Retry");
@@ -120,7 +120,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J08_SavedPathsAreReplayedUnlessGhostsAreOff() {
+	public void SavedPathsAreReplayedUnlessGhostsAreOff() {
 		PlayThrough();
 		Do("click Retry");
 		Run(5);
@@ -140,7 +140,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J09_AntiStuckTurnsABlockedCarAndRightsATippedOne() {
+	public void AntiStuckTurnsABlockedCarAndRightsATippedOne() {
 		Start(seconds: 3);
 		Wall(0, 3.3f);
 		Do("axis Horizontal 1");
@@ -156,7 +156,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J10_KeyCPushesTheCar() {
+	public void KeyCPushesTheCar() {
 		Start(seconds: 3);
 		Do("key C");
 		Run(0.02f);
@@ -164,7 +164,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J11_InspectorButtonsCompleteOrFailTheLevel() {
+	public void InspectorButtonsCompleteOrFailTheLevel() {
 		Start(seconds: 1);
 		Do("inspector LevelFail");
 		Assert.Equal(1, Dependencies.Get<Game>().DeathsThisLevel);
@@ -173,7 +173,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J12_MonstersChaseTheDecoyForItsLifeTime() {
+	public void MonstersChaseTheDecoyForItsLifeTime() {
 		Start();
 		Find<Decoy>().LifeTime = 3.5f;
 		Transform worm = Find<MonsterManager>().Monsters[0], decoy = Find<Decoy>().transform;
@@ -191,13 +191,13 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J13_DifficultyLabelShowsTheSavedDifficulty() {
+	public void DifficultyLabelShowsTheSavedDifficulty() {
 		Start("{\"Settings\":{\"Difficulty\":1.5}}", seconds: 0.02f);
 		Assert.Equal("diff: 1.50", Find<DifficultyLabel>().GetComponent<Text>().text);
 	}
 
 	[Fact]
-	public void J14_AnErrorIsShownOnceInTheDialog() {
+	public void AnErrorIsShownOnceInTheDialog() {
 		Start(seconds: 0.02f);
 		Text dialog = Find<GenericDialogManager>().MessageText;
 		Debug.LogError("boom");
@@ -209,7 +209,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J15_GameMenuRetriesOrGoesToTheMenu() {
+	public void GameMenuRetriesOrGoesToTheMenu() {
 		Start(seconds: 0.02f);
 		AudioLowPassFilter filter = Find<AudioLowPassFilter>();
 		Game game = Dependencies.Get<Game>();
@@ -229,7 +229,7 @@ public class Jobs {
 		Find<Skidmarks>().Marks.Where(m => m.Color.r == red && m.Width == width && m.Color.a > 0);
 
 	[Fact]
-	public void J16_SlippingWheelsLeaveSkidmarksAndDust() {
+	public void SlippingWheelsLeaveSkidmarksAndDust() {
 		Start(seconds: 3);
 		Do("axis Vertical 1");
 		Run(0.5f);
@@ -243,7 +243,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J17_TailEmitsPerDistanceOnSoftGround() {
+	public void TailEmitsPerDistanceOnSoftGround() {
 		Start(seconds: 3);
 		ParticleSystem tail = Car.GetComponentInChildren<ParticleTailEmitter>().GetComponent<ParticleSystem>();
 		Do("axis Vertical 1");
@@ -255,7 +255,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J18_WormLeavesTailParticlesAndSkidmarks() {
+	public void WormLeavesTailParticlesAndSkidmarks() {
 		Start(seconds: 2);
 		Assert.InRange(Find<WormTailEmitter>().GetComponent<ParticleSystem>().particleCount, 12, 14);
 		Assert.InRange(Marks(120, 2).Count(), 7, 9);
@@ -263,7 +263,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J19_ShadowCameraRendersByHandSquare() {
+	public void ShadowCameraRendersByHandSquare() {
 		Start(seconds: 0.02f);
 		Camera shadow = Find<ShadowRenderer>().GetComponent<Camera>();
 		Assert.False(shadow.enabled);
@@ -271,7 +271,7 @@ public class Jobs {
 	}
 
 	[Fact]
-	public void J20_TextEffectAnimatesItsMaterialAndOverridesTheText() {
+	public void TextEffectAnimatesItsMaterialAndOverridesTheText() {
 		Start(seconds: 0.5f);
 		Text text = Find<TextEffectAnimator>().GetComponentInChildren<Text>();
 		Assert.Equal("Collect every pickup", text.text);
